@@ -1,0 +1,28 @@
+using ClockLib;
+
+using Microsoft.AspNetCore.Diagnostics;
+
+namespace ClockServer.Extensions;
+
+public static class ExceptionExtension
+{
+    public static void UseGlobalExceptionHandler(this WebApplication app)
+    {
+        app.UseExceptionHandler(appError =>
+        {
+            appError.Run(async context =>
+            {
+                // No body is written, so the client gets an empty error response.
+                context.Response.ContentType = "application/json";
+                var exceptionObject = context.Features.Get<IExceptionHandlerFeature>();
+                if (exceptionObject != null)
+                {
+                    var value = exceptionObject.Error.ToString();
+                    // The name has one-second resolution and a 12-hour clock. Errors with the same
+                    // timestamp overwrite one file.
+                    File.WriteAllText($"{DateTime.Now.ToString("yyyy-MM-dd hh-mm-ss")}.error.log", value);
+                }
+            });
+        });
+    }
+}
