@@ -39,8 +39,7 @@ public class ClockController : ControllerBase
             this.settings.Save("clock_settings.json");
         }
 
-        // Returns the request body, not the stored settings, so CheckPeriod echoes what the client
-        // sent.
+        // Returns the request body, not the stored settings.
         return Ok(settings);
     }
 

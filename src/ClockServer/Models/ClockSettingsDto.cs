@@ -36,13 +36,11 @@ public class ClockSettingsDto
             // Splits on single spaces. An empty string or a double space makes int.Parse throw.
             // Values are sorted and duplicates dropped, e.g. "30 0 30" gives 0 and 30.
             var reportMinutes = ReportMinutes.Split(' ').Select(ch => int.Parse(ch)).OrderBy(n => n).ToHashSet().ToArray();
-            settings.ReportMinutes = reportMinutes;
-
-            // If this parse throws, ReportMinutes has already been changed.
             var silentHours = SilentHours.Split(' ').Select(ch => int.Parse(ch)).OrderBy(n => n).ToHashSet().ToArray();
+            settings.ReportMinutes = reportMinutes;
             settings.SilentHours = silentHours;
 
-            // CheckPeriod is never copied back to settings.
+            settings.CheckPeriod = CheckPeriod;
             settings.EnableTimeReport = EnableTimeReport;
             settings.BellRepeatTime = BellRepeatTime;
             settings.EnableBellRing = EnableBellRing;

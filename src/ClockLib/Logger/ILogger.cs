@@ -1,0 +1,8 @@
+namespace ClockLib.Logger;
+
+public interface ILogger
+{
+    void Debug(string message);
+
+    void Info(string message);
+}

@@ -1,0 +1,7 @@
+namespace ClockLib.Logger;
+
+public enum LogLevel
+{
+    Debug,
+    Info,
+}
