@@ -44,11 +44,21 @@ public class ClockTests : IClassFixture<WebApplicationFactory<ClockController>>
         Assert.Equal(700, saved.CheckPeriod);
 
         var logs = Directory.GetFiles(".", "*.error.log");
-        var response = await client.PostAsJsonAsync("clock/settings", Settings("5", "", 700));
+        var response = await client.PostAsJsonAsync("clock/settings", Settings("5", "1,2", 700));
         Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
         Assert.Equal("0 30", (await client.GetFromJsonAsync<ClockSettingsDto>("clock/settings"))!.ReportMinutes);
         var log = Assert.Single(Directory.GetFiles(".", "*.error.log").Except(logs));
         Assert.StartsWith(DateTime.Now.ToString("yyyy-MM-dd HH"), Path.GetFileName(log));
+
+        // A template that can't format the time is refused, not met later by the running clock.
+        var badTemplate = Settings("5", "1", 700);
+        badTemplate.ReportTemplate = "It is {hour}:{minute}";
+        Assert.Equal(HttpStatusCode.InternalServerError, (await client.PostAsJsonAsync("clock/settings", badTemplate)).StatusCode);
+        Assert.Equal("0 30", (await client.GetFromJsonAsync<ClockSettingsDto>("clock/settings"))!.ReportMinutes);
+
+        // An empty list, as GET shows it, can be posted back.
+        await Post("0 30", "", 700);
+        Assert.Equal("", (await client.GetFromJsonAsync<ClockSettingsDto>("clock/settings"))!.SilentHours);
     }
 
     [Fact]
@@ -83,8 +93,7 @@ public class ClockTests : IClassFixture<WebApplicationFactory<ClockController>>
     [Fact]
     public async Task RunningClockPlaysTheAlarmWhenTheMinuteTurns()
     {
-        // Hour 24 never comes, so no hour is silent.
-        await Post(string.Join(' ', Enumerable.Range(0, 60)), "24", 100);
+        await Post(string.Join(' ', Enumerable.Range(0, 60)), "", 100);
 
         // Listens until one second after the next minute turn.
         var output = await Capture(() => Task.Delay(TimeSpan.FromSeconds(61 - DateTime.Now.Second)));

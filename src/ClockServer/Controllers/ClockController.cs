@@ -39,8 +39,7 @@ public class ClockController : ControllerBase
             this.settings.Save("clock_settings.json");
         }
 
-        // Returns the request body, not the stored settings.
-        return Ok(settings);
+        return Ok(new ClockSettingsDto(this.settings));
     }
 
     [HttpGet("next")]

@@ -18,9 +18,9 @@ public static class ExceptionExtension
                 if (exceptionObject != null)
                 {
                     var value = exceptionObject.Error.ToString();
-                    // The name has one-second resolution. Errors in the same second overwrite one
-                    // file.
-                    File.WriteAllText($"{DateTime.Now.ToString("yyyy-MM-dd HH-mm-ss")}.error.log", value);
+                    // The name has one-second resolution. Errors in the same second are appended
+                    // to one file.
+                    File.AppendAllText($"{DateTime.Now.ToString("yyyy-MM-dd HH-mm-ss")}.error.log", value + Environment.NewLine);
                 }
             });
         });

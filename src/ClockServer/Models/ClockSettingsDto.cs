@@ -33,10 +33,14 @@ public class ClockSettingsDto
     {
         try
         {
-            // Splits on single spaces. An empty string or a double space makes int.Parse throw.
+            // Splits on single spaces. An empty string is an empty list; a double space makes
+            // int.Parse throw.
             // Values are sorted and duplicates dropped, e.g. "30 0 30" gives 0 and 30.
-            var reportMinutes = ReportMinutes.Split(' ').Select(ch => int.Parse(ch)).OrderBy(n => n).ToHashSet().ToArray();
-            var silentHours = SilentHours.Split(' ').Select(ch => int.Parse(ch)).OrderBy(n => n).ToHashSet().ToArray();
+            var reportMinutes = (ReportMinutes == "" ? [] : ReportMinutes.Split(' ')).Select(ch => int.Parse(ch)).OrderBy(n => n).ToHashSet().ToArray();
+            var silentHours = (SilentHours == "" ? [] : SilentHours.Split(' ')).Select(ch => int.Parse(ch)).OrderBy(n => n).ToHashSet().ToArray();
+            // A template that can't format an hour and a minute throws here, not later in the
+            // running clock.
+            string.Format(ReportTemplate, 0, 0);
             settings.ReportMinutes = reportMinutes;
             settings.SilentHours = silentHours;
 
